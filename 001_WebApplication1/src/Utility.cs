@@ -3,15 +3,15 @@ using System;
 public static class Utility
 {
     /// <summary>
-    /// The catch only covers configuration read failures.
+    /// A missing key, like a configuration read failure, throws the exception that names the key.
     /// </summary>
     public static string GetAppSetting(string key)
     {
         string value = "";
         try
         {
-            // A missing key yields null, not an exception, so callers must check for null.
             value = System.Configuration.ConfigurationManager.AppSettings[key];
+            if (value == null) throw new System.Configuration.ConfigurationErrorsException();
         }
         catch
         {

@@ -46,8 +46,8 @@ namespace norrera
             ljhbtnconfirm.Style.Add("display", "none");
             ljhbtnconfirm.Click += new System.EventHandler(ljhbtnclose_Click);
             this.Controls.Add(ljhbtnconfirm);
-            // GetBtnPara reads this ClientID from ViewState, so ShowDialog must not run before
-            // CreateChildControls has run. Otherwise the lookup is null and ToString throws.
+            // GetBtnPara reads this ClientID from ViewState; ShowDialog builds the child controls
+            // first, so it may be called before anything else has.
             this.ViewState["ljhbtnconfirm"] = ljhbtnconfirm.ClientID;
         }
         protected override void OnPreRender(EventArgs e)
@@ -156,9 +156,8 @@ namespace norrera
         {
             get
             {
-                // Reads false when the value was never set, although the designer default is true.
-                // It is only true once it has been set explicitly.
-                return (this.ViewState["IsShowOKButton"] != null && Convert.ToBoolean(this.ViewState["IsShowOKButton"]));
+                // Reads true when the value was never set, as its designer default says.
+                return (this.ViewState["IsShowOKButton"] == null || Convert.ToBoolean(this.ViewState["IsShowOKButton"]));
             }
             set
             {
@@ -172,6 +171,7 @@ namespace norrera
         /// </summary>
         public void ShowDialog()
         {
+            this.EnsureChildControls();
             string str = "<script>showdialog('{0}','{1}','{2}');</script>";
             string showDialog = this.GetDialogPara("");
             string urlpara = this.GetUrlPara();

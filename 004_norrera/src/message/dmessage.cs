@@ -63,8 +63,8 @@ namespace norrera.message
             ljhbtnok.Style.Add("display", "none");
             ljhbtnok.Click += new System.EventHandler(ljhbtnok_Click);
             this.Controls.Add(ljhbtnok);
-            // GetBtnPara reads these ClientIDs from ViewState. If the show methods run before
-            // CreateChildControls, the ClientIDs are missing and come out as empty fields.
+            // GetBtnPara reads these ClientIDs from ViewState; the show methods build the child
+            // controls first, so they may be called before anything else has.
             this.ViewState["ljhbtnok"] = ljhbtnok.ClientID;
             ljhbtnclose.ID = "ljhbtnclose";
             ljhbtnclose.Style.Add("display", "none");
@@ -137,6 +137,7 @@ namespace norrera.message
         }
         public void ShowAlert(string Msg)
         {
+            this.EnsureChildControls();
             string str = "<script>showinfo('{0}','{1}','{2}');</script>";
             // Msg goes into the "{0}" slot of the template. A literal brace in the pieces before
             // it, such as a "{" in a title, would make string.Format throw.
@@ -150,6 +151,7 @@ namespace norrera.message
         }
         public void ShowConfrim(string Msg)
         {
+            this.EnsureChildControls();
             // The confirm text travels in the __EVENTCONFIRM hidden field. The dialog argument for
             // a confirm carries a page URL in its place.
             this.Page.ClientScript.RegisterHiddenField("__EVENTCONFIRM", Msg);

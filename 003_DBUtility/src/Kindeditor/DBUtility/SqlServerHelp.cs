@@ -11,8 +11,7 @@ namespace Kindeditor.DBUtility
 
 		public static SqlConnection DBCon()
 		{
-		  return new SqlConnection("Data Source=sqlserver.example;Initial Catalog=ExamDB;Persist Security Info=True;User ID=<db-user>;Password=" +
-		  "<db-password>;");
+		  return new SqlConnection(System.Configuration.ConfigurationManager.ConnectionStrings["ExamDB"].ConnectionString);
 		}
 
 		public static System.Data.DataTable GetstuTable(string TeaId, int lx1)
@@ -22,6 +21,7 @@ namespace Kindeditor.DBUtility
 			System.Data.DataTable dt1 = GetDataTable(strsql);
 
 			string sqlstr = "select a.sid,a.sname,a.sid+a.sname as na from student a,groupinfo b where a.sid=b.sid   and  grouptype=" + lx1 + " and vtype='0' ";
+			string select = sqlstr;
 			int i = 0;
 			int sum = dt1.Rows.Count;
 			foreach (DataRow dr in dt1.Rows)
@@ -31,7 +31,7 @@ namespace Kindeditor.DBUtility
 				i++;
 				if (i < sum)
 				{
-					sqlstr = sqlstr + "  union all  ";
+					sqlstr = sqlstr + "  union all  " + select;
 				}
 
 			}
