@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -137,9 +138,9 @@ public static class SqlServerStandIn
     /// <summary>RPC sp_executesql: the statement, the parameter list, then the named values.</summary>
     static void Rpc(BinaryWriter w, byte[] msg)
     {
-        List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
         try
         {
+            List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
             int pos = BitConverter.ToInt32(msg, 0);
             ushort nameLength = BitConverter.ToUInt16(msg, pos);
             string proc = nameLength == 0xFFFF ? (BitConverter.ToUInt16(msg, pos + 2) == 10 ? "sp_executesql" : "")
@@ -165,13 +166,12 @@ public static class SqlServerStandIn
                 else throw new NotSupportedException("parameter type " + msg[pos] + " is not supported by the stand-in");
                 values.Add(new KeyValuePair<string, object>(name, value));
             }
+            Execute(w, (string)values[0].Value, values.Skip(2).ToList());
         }
         catch (Exception e)
         {
             Error(w, e.Message);
-            return;
         }
-        Execute(w, (string)values[0].Value, values.GetRange(2, values.Count - 2));
     }
 
     /// <summary>A value behind a length of two or four bytes, all ones for NULL.</summary>
