@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Security.Cryptography;
 using Kindeditor.DBUtility;
 using Xunit;
 
@@ -17,7 +19,11 @@ public class RegStuTests : ConfigTest
     {
         string id = "S" + Guid.NewGuid().ToString("N").Substring(0, 8);
         string html = Register(id, "pw");
-        Assert.Contains("<td>" + id + "</td><td>王小明</td><td>13800000000</td><td>pw</td><td>wang@example.com</td><td>女</td>", html);
+        string pwd = SqlServerHelp.RunSqlReturn("select pwd from student where stid='" + id + "'");
+        Assert.Contains("<td>" + id + "</td><td>王小明</td><td>13800000000</td><td>" + pwd + "</td><td>wang@example.com</td><td>女</td>", html);
+        // The password is kept as its 16-byte salt followed by the PBKDF2-SHA256 key, in Base64.
+        byte[] stored = Convert.FromBase64String(pwd);
+        Assert.Equal(stored.Skip(16), new Rfc2898DeriveBytes("pw", stored.Take(16).ToArray(), 100000, HashAlgorithmName.SHA256).GetBytes(32));
         Assert.Contains("注册成功", html);
 
         Assert.Contains("alert('登录号有重复，请更换一个登陆号!')", Register(id, "pw"));

@@ -99,6 +99,9 @@ public class SqlServerHelpTests : ConfigTest
         Assert.False(SqlServerHelp.CheckTeacher(key, "pw3"));
         Assert.True(SqlServerHelp.CheckAdmin(key, "pw3"));
         Assert.False(SqlServerHelp.CheckAdmin("other" + key, "pw3"));
+        // More checks than the pool's 10 connections (tests/App.config): each must give its connection back.
+        for (int i = 0; i < 11; i++)
+            Assert.False(SqlServerHelp.CheckStudent(key, "pw") || SqlServerHelp.CheckTeacher(key, "pw") || SqlServerHelp.CheckAdmin(key, "pw"));
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.IO;
 using Xunit;
 
 /// <summary>TAccess on the OLE DB stand-in, over the SQLite file that DBConnectionString names.</summary>
@@ -57,5 +58,15 @@ public class TAccessTests : ConfigTest
         Assert.Contains("no_such_table", e.Message);
         Assert.Contains("insert into no_such_table values (@id)", e.Message);
         Assert.Contains("Values：\r\n42", e.Message);
+
+        // A failed statement still closes its connection: the database file is not left open.
+        int open = Directory.GetFileSystemEntries("/proc/self/fd").Length;
+        for (int i = 0; i < 20; i++)
+        {
+            Assert.ThrowsAny<Exception>(() => TAccess.ExecuteNonQuery("insert into no_such_table values (1)"));
+            Assert.ThrowsAny<Exception>(() => TAccess.ExecDr("select * from no_such_table"));
+            Assert.ThrowsAny<Exception>(() => TAccess.ExecDt("select * from no_such_table"));
+        }
+        Assert.InRange(Directory.GetFileSystemEntries("/proc/self/fd").Length, 0, open + 10);
     }
 }

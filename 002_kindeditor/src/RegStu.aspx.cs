@@ -68,7 +68,7 @@ namespace kindeditor
             }
 
             string sql = "insert into student([stid],[stname],[tel],[pwd],[email],[sex]) values('" +
-                         Quote(stid) + "','" + Quote(name) + "','" + Quote(Tel) + "','" + Quote(pwd1) + "','" + Quote(email) + "','" + Quote(sex) + "')";
+                         Quote(stid) + "','" + Quote(name) + "','" + Quote(Tel) + "','" + HashPassword(pwd1) + "','" + Quote(email) + "','" + Quote(sex) + "')";
 
             try
             {
@@ -91,6 +91,16 @@ namespace kindeditor
         private static string Quote(string value)
         {
             return value == null ? value : value.Replace("'", "''");
+        }
+
+        // The password is kept as a random 16-byte salt followed by its PBKDF2-SHA256 key
+        // (100000 iterations, 32 bytes), in Base64.
+        private static string HashPassword(string pwd)
+        {
+            using (System.Security.Cryptography.Rfc2898DeriveBytes kdf = new System.Security.Cryptography.Rfc2898DeriveBytes(pwd, 16, 100000, System.Security.Cryptography.HashAlgorithmName.SHA256))
+            {
+                return Convert.ToBase64String(kdf.Salt.Concat(kdf.GetBytes(32)).ToArray());
+            }
         }
 
 

@@ -176,10 +176,12 @@ public class TAccess
         {
             getError(ex, OleDb, p, s);
         }
-
-        cmd.Dispose();
-        conn.Close();
-        conn.Dispose();
+        finally
+        {
+            cmd.Dispose();
+            conn.Close();
+            conn.Dispose();
+        }
         return ret;
     }
     #endregion
@@ -246,6 +248,13 @@ public class TAccess
         {
             getError(ex, sql, p, s);
         }
+        finally
+        {
+            sda.Dispose();
+            cmd.Dispose();
+            myconn.Close();
+            myconn.Dispose();
+        }
         DataRow ret = null;
         try
         {
@@ -255,11 +264,7 @@ public class TAccess
         }
         catch { }
 
-        sda.Dispose();
         ds.Dispose();
-        cmd.Dispose();
-        myconn.Close();
-        myconn.Dispose();
         return (ret);
     }
     #endregion
@@ -326,6 +331,13 @@ public class TAccess
         {
             getError(ex, OleDb, p, s);
         }
+        finally
+        {
+            sda.Dispose();
+            cmd.Dispose();
+            myconn.Close();
+            myconn.Dispose();
+        }
 
         DataTable ret = null;
         try
@@ -336,11 +348,7 @@ public class TAccess
         }
         catch { }
 
-        sda.Dispose();
         ds.Dispose();
-        cmd.Dispose();
-        myconn.Close();
-        myconn.Dispose();
         return (ret);
     }
     #endregion

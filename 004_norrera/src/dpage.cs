@@ -179,9 +179,9 @@ namespace norrera
             // Only the dialog argument is escaped with JavaScriptStringEncode. A "$" inside Title
             // or Content would shift every field after it.
             str = string.Format(str, HttpUtility.JavaScriptStringEncode(showDialog), urlpara, btnpara);
-            // Registered under an empty key for the page type. A second call with the same type
-            // and key in one request is dropped.
-            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", str);
+            // Keyed by the script itself, so a dialog and a message shown in one request both run;
+            // only the same script twice runs once.
+            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), str, str);
         }
 
         private string GetBtnPara()

@@ -147,7 +147,7 @@ namespace norrera.message
             // The encoding is applied after Msg has been inserted, so quotes in Msg cannot end the
             // script string.
             str = string.Format(str, HttpUtility.JavaScriptStringEncode(showDialog), urlpara, btnpara);
-            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", str);
+            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), str, str);
         }
         public void ShowConfrim(string Msg)
         {
@@ -161,7 +161,7 @@ namespace norrera.message
             string btnpara = this.GetBtnPara("Confirm");
             // Unlike ShowAlert, these arguments are not passed through JavaScriptStringEncode.
             str = string.Format(str, showDialog, urlpara, btnpara);
-            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), "", str);
+            this.Page.ClientScript.RegisterStartupScript(this.Page.GetType(), str, str);
         }
 
         private string GetBtnPara(string Type)

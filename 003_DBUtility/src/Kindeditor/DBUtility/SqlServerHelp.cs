@@ -140,9 +140,15 @@ namespace Kindeditor.DBUtility
 		{
 			SqlConnection con = DBCon();
 			con.Open();
-			SqlCommand oda = new SqlCommand(strsql, con);
-			oda.ExecuteNonQuery();
-			con.Close();
+			try
+			{
+				SqlCommand oda = new SqlCommand(strsql, con);
+				oda.ExecuteNonQuery();
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		/// <summary>
@@ -155,17 +161,24 @@ namespace Kindeditor.DBUtility
 		{
 			System.Data.SqlClient.SqlConnection con = DBCon();
 			con.Open();
-			System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_student where StudentNum=@StudentNum and StudentPwd=@StudentPwd", con);
-			cmd.Parameters.AddWithValue("@StudentNum", studentNum ?? "");
-			cmd.Parameters.AddWithValue("@StudentPwd", studentPwd ?? "");
-			int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-			if (RaysNum > 0)
+			try
 			{
-				return true;
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_student where StudentNum=@StudentNum and StudentPwd=@StudentPwd", con);
+				cmd.Parameters.AddWithValue("@StudentNum", studentNum ?? "");
+				cmd.Parameters.AddWithValue("@StudentPwd", studentPwd ?? "");
+				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
+				if (RaysNum > 0)
+				{
+					return true;
+				}
+				else
+				{
+					return false;
+				}
 			}
-			else
+			finally
 			{
-				return false;
+				con.Close();
 			}
 		}
 
@@ -198,11 +211,18 @@ namespace Kindeditor.DBUtility
 		{
 			System.Data.SqlClient.SqlConnection con = SqlServerHelp.DBCon();
 			con.Open();
-			System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from teacher where tid=@tid and Pwd=@Pwd", con);
-			cmd.Parameters.AddWithValue("@tid", teacherNum ?? "");
-			cmd.Parameters.AddWithValue("@Pwd", teacherPwd ?? "");
-			int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-			if (RaysNum > 0) return true; else return false;
+			try
+			{
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from teacher where tid=@tid and Pwd=@Pwd", con);
+				cmd.Parameters.AddWithValue("@tid", teacherNum ?? "");
+				cmd.Parameters.AddWithValue("@Pwd", teacherPwd ?? "");
+				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
+				if (RaysNum > 0) return true; else return false;
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 		/// <summary>
 		///  功能：通过id查询教师姓名
@@ -234,11 +254,18 @@ namespace Kindeditor.DBUtility
 		{
 			System.Data.SqlClient.SqlConnection con = DBCon();
 			con.Open();
-			System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_Admin where AdminNum=@AdminNum and AdminPwd=@AdminPwd", con);
-			cmd.Parameters.AddWithValue("@AdminNum", adminNum ?? "");
-			cmd.Parameters.AddWithValue("@AdminPwd", adminPwd ?? "");
-			int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-			if (RaysNum > 0) return true; else return false;
+			try
+			{
+				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_Admin where AdminNum=@AdminNum and AdminPwd=@AdminPwd", con);
+				cmd.Parameters.AddWithValue("@AdminNum", adminNum ?? "");
+				cmd.Parameters.AddWithValue("@AdminPwd", adminPwd ?? "");
+				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
+				if (RaysNum > 0) return true; else return false;
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		/// <summary>
@@ -250,9 +277,15 @@ namespace Kindeditor.DBUtility
 		{
 			System.Data.SqlClient.SqlConnection con = SqlServerHelp.DBCon();
 			con.Open();
-			System.Data.SqlClient.SqlCommand scGroup = new System.Data.SqlClient.SqlCommand(sql, con);
-			scGroup.ExecuteNonQuery();
-			con.Close();
+			try
+			{
+				System.Data.SqlClient.SqlCommand scGroup = new System.Data.SqlClient.SqlCommand(sql, con);
+				scGroup.ExecuteNonQuery();
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		public static string getProblemType(string sql)
@@ -272,10 +305,16 @@ namespace Kindeditor.DBUtility
 		{
 			System.Data.SqlClient.SqlConnection conNum = DBCon();
 			conNum.Open();
-			System.Data.SqlClient.SqlCommand scNum = new System.Data.SqlClient.SqlCommand(sql, conNum);
-			string result = Convert.ToString(scNum.ExecuteScalar());
-			conNum.Close();
-			return result;
+			try
+			{
+				System.Data.SqlClient.SqlCommand scNum = new System.Data.SqlClient.SqlCommand(sql, conNum);
+				string result = Convert.ToString(scNum.ExecuteScalar());
+				return result;
+			}
+			finally
+			{
+				conNum.Close();
+			}
 		}
 
 		/// <summary>
@@ -287,13 +326,13 @@ namespace Kindeditor.DBUtility
 		/// </summary>
 		public static int ExecuteCmd(String sql)
 		{
+			SqlConnection Mysqlcon = null;
 			try
 			{
-				SqlConnection Mysqlcon = DBCon();
+				Mysqlcon = DBCon();
 				Mysqlcon.Open();
 				SqlCommand Mycmd = new SqlCommand(sql, Mysqlcon);
 				Mycmd.ExecuteNonQuery();
-				Mysqlcon.Close();
 				return 1;
 			}
 			catch (Exception)
@@ -302,6 +341,7 @@ namespace Kindeditor.DBUtility
 			}
 			finally
 			{
+				if (Mysqlcon != null) Mysqlcon.Close();
 			}
 		}
 
@@ -383,10 +423,16 @@ namespace Kindeditor.DBUtility
 		{
 			SqlConnection con = DBCon();
 			con.Open();
-			SqlCommand ccmd = new SqlCommand(sql, con);
-			string i = Convert.ToString(ccmd.ExecuteScalar());
-			con.Close();
-			return i;
+			try
+			{
+				SqlCommand ccmd = new SqlCommand(sql, con);
+				string i = Convert.ToString(ccmd.ExecuteScalar());
+				return i;
+			}
+			finally
+			{
+				con.Close();
+			}
 		}
 
 		private static string EscapeSql(string value)
