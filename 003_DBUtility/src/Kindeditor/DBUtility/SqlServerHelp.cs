@@ -26,8 +26,8 @@ namespace Kindeditor.DBUtility
 			int sum = dt1.Rows.Count;
 			foreach (DataRow dr in dt1.Rows)
 			{
-				string qqid = dr["gid"].ToString();
-				sqlstr = sqlstr + " and b.gid='" + EscapeSql(qqid) + "' ";
+				string gid = dr["gid"].ToString();
+				sqlstr = sqlstr + " and b.gid='" + EscapeSql(gid) + "' ";
 				i++;
 				if (i < sum)
 				{
@@ -43,16 +43,16 @@ namespace Kindeditor.DBUtility
 
 		public static string getSingleAns(System.Web.UI.WebControls.RadioButtonList rbl)
 		{
-			string i = "";
+			string answer = "";
 			if (rbl.SelectedIndex != -1)
 			{
-				i = rbl.SelectedValue;
+				answer = rbl.SelectedValue;
 			}
 			else
 			{
-				i = "";
+				answer = "";
 			}
-			return i;
+			return answer;
 		}
 
 		//返回groupid
@@ -142,8 +142,8 @@ namespace Kindeditor.DBUtility
 			con.Open();
 			try
 			{
-				SqlCommand oda = new SqlCommand(strsql, con);
-				oda.ExecuteNonQuery();
+				SqlCommand cmd = new SqlCommand(strsql, con);
+				cmd.ExecuteNonQuery();
 			}
 			finally
 			{
@@ -166,8 +166,8 @@ namespace Kindeditor.DBUtility
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_student where StudentNum=@StudentNum and StudentPwd=@StudentPwd", con);
 				cmd.Parameters.AddWithValue("@StudentNum", studentNum ?? "");
 				cmd.Parameters.AddWithValue("@StudentPwd", studentPwd ?? "");
-				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-				if (RaysNum > 0)
+				int count = Convert.ToInt32(cmd.ExecuteScalar());
+				if (count > 0)
 				{
 					return true;
 				}
@@ -190,16 +190,12 @@ namespace Kindeditor.DBUtility
 		public static string getStuName(string sNum)
 		{
 			string sql = "select sname from student where sid='" + EscapeSql(sNum) + "'";
-			string id = "";
-			id = SqlServerHelp.FindString(sql);
-			return id;
+			return SqlServerHelp.FindString(sql);
 		}
 		public static string getStuXH(string name)
 		{
 			string sql = "select sid from student where sname='" + EscapeSql(name) + "'";
-			string id = "";
-			id = SqlServerHelp.FindString(sql);
-			return id;
+			return SqlServerHelp.FindString(sql);
 		}
 		/// <summary>
 		///功能：检测教师登陆时用户名和密码是否正确、
@@ -216,8 +212,8 @@ namespace Kindeditor.DBUtility
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from teacher where tid=@tid and Pwd=@Pwd", con);
 				cmd.Parameters.AddWithValue("@tid", teacherNum ?? "");
 				cmd.Parameters.AddWithValue("@Pwd", teacherPwd ?? "");
-				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-				if (RaysNum > 0) return true; else return false;
+				int count = Convert.ToInt32(cmd.ExecuteScalar());
+				if (count > 0) return true; else return false;
 			}
 			finally
 			{
@@ -232,16 +228,12 @@ namespace Kindeditor.DBUtility
 		public static string getTeaName(string teacherNum)
 		{
 			string sql = "select tname from teacher where tid='" + EscapeSql(teacherNum) + "' ";
-			string id = "";
-			id = SqlServerHelp.FindString(sql);
-			return id;
+			return SqlServerHelp.FindString(sql);
 		}
 		public static string getTeaGH(string teacher)
 		{
 			string sql = "select tid from teacher where tname='" + EscapeSql(teacher) + "' ";
-			string id = "";
-			id = SqlServerHelp.FindString(sql);
-			return id;
+			return SqlServerHelp.FindString(sql);
 		}
 
 		/// <summary>
@@ -259,8 +251,8 @@ namespace Kindeditor.DBUtility
 				System.Data.SqlClient.SqlCommand cmd = new System.Data.SqlClient.SqlCommand("select count(*) from tb_Admin where AdminNum=@AdminNum and AdminPwd=@AdminPwd", con);
 				cmd.Parameters.AddWithValue("@AdminNum", adminNum ?? "");
 				cmd.Parameters.AddWithValue("@AdminPwd", adminPwd ?? "");
-				int RaysNum = Convert.ToInt32(cmd.ExecuteScalar());
-				if (RaysNum > 0) return true; else return false;
+				int count = Convert.ToInt32(cmd.ExecuteScalar());
+				if (count > 0) return true; else return false;
 			}
 			finally
 			{
@@ -288,14 +280,14 @@ namespace Kindeditor.DBUtility
 			}
 		}
 
-		public static string getProblemType(string sql)
+		public static string getProblemType(string type)
 		{
 			string result = "单选题";
-			if (sql == "PD") { result = "判断题"; return result; }
-			if (sql == "JD") { result = "简答题"; return result; }
-			if (sql == "MX") { result = "多选题"; return result; }
-			if (sql == "TK") { result = "填空题"; return result; }
-			if (sql == "DX") { result = "单选题"; return result; }
+			if (type == "PD") { result = "判断题"; return result; }
+			if (type == "JD") { result = "简答题"; return result; }
+			if (type == "MX") { result = "多选题"; return result; }
+			if (type == "TK") { result = "填空题"; return result; }
+			if (type == "DX") { result = "单选题"; return result; }
 			return result;
 		}
 		/// <summary>
@@ -426,8 +418,8 @@ namespace Kindeditor.DBUtility
 			try
 			{
 				SqlCommand ccmd = new SqlCommand(sql, con);
-				string i = Convert.ToString(ccmd.ExecuteScalar());
-				return i;
+				string result = Convert.ToString(ccmd.ExecuteScalar());
+				return result;
 			}
 			finally
 			{
@@ -492,7 +484,6 @@ namespace Kindeditor.DBUtility
 		//用于绑定GridView控件
 		public static void bindGridView(string sql, System.Web.UI.WebControls.GridView dg)
 		{
-			System.Data.SqlClient.SqlConnection con = SqlServerHelp.DBCon();
 			System.Data.DataSet myda = SqlServerHelp.GetDataset(sql);
 			dg.DataSource = myda.Tables[0].DefaultView;
 			closeConnection();
@@ -500,7 +491,6 @@ namespace Kindeditor.DBUtility
 		}
 		public static void binddatalist(string sql, System.Web.UI.WebControls.DataList dl)
 		{
-			System.Data.SqlClient.SqlConnection con = SqlServerHelp.DBCon();
 			System.Data.DataSet myda = SqlServerHelp.GetDataset(sql);
 			dl.DataSource = myda.Tables[0].DefaultView;
 			closeConnection();
@@ -508,7 +498,6 @@ namespace Kindeditor.DBUtility
 		}
 		public static void bindrepeater(string sql, System.Web.UI.WebControls.Repeater rp)
 		{
-			System.Data.SqlClient.SqlConnection con = SqlServerHelp.DBCon();
 			System.Data.DataSet myda = SqlServerHelp.GetDataset(sql);
 			rp.DataSource = myda.Tables[0].DefaultView;
 			closeConnection();
@@ -550,14 +539,14 @@ namespace Kindeditor.DBUtility
 			{
 				foreach (DirectoryInfo path in cinfo)
 				{
-					string str1 = path.FullName;
-					string str = str1.Replace(sPath, dPath);
-					if (!Directory.Exists(str))
+					string sourceDir = path.FullName;
+					string destDir = sourceDir.Replace(sPath, dPath);
+					if (!Directory.Exists(destDir))
 					{
-						Directory.CreateDirectory(str);
+						Directory.CreateDirectory(destDir);
 					}
-					CopyFile(path, str);
-					copyDirectory(str1, str);
+					CopyFile(path, destDir);
+					copyDirectory(sourceDir, destDir);
 				}
 			}
 		}
@@ -574,9 +563,9 @@ namespace Kindeditor.DBUtility
 
 			foreach (FileInfo file in files)
 			{
-				string str1 = file.FullName;
-				string str = str1.Replace(filepath, desPath);
-				file.CopyTo(str, true);
+				string sourceFile = file.FullName;
+				string destFile = sourceFile.Replace(filepath, desPath);
+				file.CopyTo(destFile, true);
 			}
 
 		}
