@@ -187,9 +187,9 @@ namespace norrera
         private string GetBtnPara()
         {
             // Example: "True$ctl00_dlg_ljhbtnclose". The bool prints as "True" or "False".
-            string showDialog = IsShowOKButton + "$";
-            showDialog = showDialog + this.ViewState["ljhbtnconfirm"].ToString();
-            return showDialog;
+            string btnpara = IsShowOKButton + "$";
+            btnpara = btnpara + this.ViewState["ljhbtnconfirm"].ToString();
+            return btnpara;
         }
 
         private string GetUrlPara()
@@ -207,12 +207,12 @@ namespace norrera
 
             // Five resource URLs in fixed order: css, html, button background, dialog background,
             // wait image. The trailing "$" leaves an empty last field.
-            string showDialog = urlCss + "$";
-            showDialog = showDialog + urlHtml + "$";
-            showDialog = showDialog + btnbg + "$";
-            showDialog = showDialog + dbg + "$";
-            showDialog = showDialog + bgFile + "$";
-            return showDialog;
+            string urlpara = urlCss + "$";
+            urlpara = urlpara + urlHtml + "$";
+            urlpara = urlpara + btnbg + "$";
+            urlpara = urlpara + dbg + "$";
+            urlpara = urlpara + bgFile + "$";
+            return urlpara;
 
         }
         /// <summary>

@@ -17,10 +17,10 @@ namespace WebApplication1
         {
             // HTML-encode first so tags show as text in the alert, then JavaScript-encode so
             // quotes or a closing script tag in the input cannot end the alert string early.
-            string key = Server.HtmlEncode(this.txtContent.Value);             //内容中的HTML被编码，用户输入的HTML标签被转义为“&lt;html&gt;”.
+            string content = Server.HtmlEncode(this.txtContent.Value);             //内容中的HTML被编码，用户输入的HTML标签被转义为“&lt;html&gt;”.
 
 
-            Response.Write("<script type=" + "\"" + "text/javascript" + "\"" + ">alert(" + "'" + HttpUtility.JavaScriptStringEncode(key) + "'" + ");</script>");
+            Response.Write("<script type=" + "\"" + "text/javascript" + "\"" + ">alert(" + "'" + HttpUtility.JavaScriptStringEncode(content) + "'" + ");</script>");
         }
     }
 }

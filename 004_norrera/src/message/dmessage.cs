@@ -166,14 +166,14 @@ namespace norrera.message
 
         private string GetBtnPara(string Type)
         {
-            string showDialog;
+            string btnpara;
             // The first field is "False" for an alert and "True" for a confirm. It is followed by
             // the OK and close button ClientIDs.
-            if (Type == "Alert") showDialog = "False$";
-            else showDialog = "True$";
-            showDialog = showDialog + this.ViewState["ljhbtnok"] + "$";
-            showDialog = showDialog + this.ViewState["ljhbtnclose"];
-            return showDialog;
+            if (Type == "Alert") btnpara = "False$";
+            else btnpara = "True$";
+            btnpara = btnpara + this.ViewState["ljhbtnok"] + "$";
+            btnpara = btnpara + this.ViewState["ljhbtnclose"];
+            return btnpara;
         }
 
         private string GetUrlPara()
@@ -189,12 +189,12 @@ namespace norrera.message
             dbg = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "norrera.message.images.d_bg.gif");
             bgFile = this.Page.ClientScript.GetWebResourceUrl(this.GetType(), "norrera.message.images.wait.gif");
 
-            string showDialog = urlCss + "$";
-            showDialog = showDialog + urlHtml + "$";
-            showDialog = showDialog + btnbg + "$";
-            showDialog = showDialog + dbg + "$";
-            showDialog = showDialog + bgFile + "$";              
-            return showDialog;
+            string urlpara = urlCss + "$";
+            urlpara = urlpara + urlHtml + "$";
+            urlpara = urlpara + btnbg + "$";
+            urlpara = urlpara + dbg + "$";
+            urlpara = urlpara + bgFile + "$";              
+            return urlpara;
         
         }
         /// <summary>
